@@ -205,9 +205,9 @@ namespace MyConsoleDotNet
                 case (int)WrapperTagPrintX.ResultType.ERR_FormFileNotFound:
                     errDesc = "FormFile not found";
                     break;
-
-                // CanceledByUser (104) has no case of its own, so it falls to the default and
-                // reports "Unknown".
+                case (int)WrapperTagPrintX.ResultType.ERR_CanceledByUser:
+                    errDesc = "Canceled by user";
+                    break;
                 case (int)WrapperTagPrintX.ResultType.ERR_Etc:
                     errDesc = "기타오류";
                     break;

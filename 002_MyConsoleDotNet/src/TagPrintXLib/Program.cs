@@ -62,7 +62,9 @@ namespace TagPrintXLib
                     // UTF-8 character may be split at the boundary.
                     int read = stream.Read(buffer, 0, buffer.Length);
                     string receivedMessage = Encoding.UTF8.GetString(buffer, 0, read);
-                    StringBuilder responseBuilder = new StringBuilder();
+                    // The capacity sizes the native output buffer: it holds a reply of up to 2047
+                    // characters and the NUL.
+                    StringBuilder responseBuilder = new StringBuilder(2048);
                     try
                     {
                         // Selecting the port again on each request means every command goes to
@@ -128,8 +130,6 @@ namespace TagPrintXLib
                     returnCode = WrapperTagPrintX.setTagDts(fuctionType.Parameter);
                     break;
                 case "TagPrint":
-                    // responseBuilder has the default capacity (16 chars), which sets the size of
-                    // the native output buffer.
                     returnCode = WrapperTagPrintX.TagPrint(responseBuilder);
                     break;
                 case "ReadResponse":
@@ -149,9 +149,9 @@ namespace TagPrintXLib
         private static Signature GetFunctionType(string receivedMessage)
         {
             Signature fType = new Signature();
-            // Both groups are greedy, so the split happens at the last ';'. For "setTagDts;a;b",
-            // Name is "setTagDts;a" and Parameter is "b".
-            Regex functionSyntaxPattern = new Regex(@"(.*);(.*)");
+            // The first group is lazy, so the split happens at the first ';'. For "setTagDts;a;b",
+            // Name is "setTagDts" and Parameter is "a;b".
+            Regex functionSyntaxPattern = new Regex(@"(.*?);(.*)");
             Match functionSyntaxMatcher = functionSyntaxPattern.Match(receivedMessage);
             try
             {
