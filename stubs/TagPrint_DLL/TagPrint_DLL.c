@@ -77,12 +77,9 @@ int TagPrint(char *result)
 {
     char chunk[4096];
     size_t length;
-    FILE *form = fileName ? fopen(fileName, "rb") : NULL;
-    if (!form) return ERR_FormFileNotFound;
-    if (!printer) {
-        fclose(form);
-        return ERR_PortClosed;
-    }
+    FILE *form;
+    if (!printer) return ERR_PortClosed;
+    if (!(form = fileName ? fopen(fileName, "rb") : NULL)) return ERR_FormFileNotFound;
     while ((length = fread(chunk, 1, sizeof chunk, form)) > 0) append(chunk, length);
     fclose(form);
     if (tagData) append(tagData, strlen(tagData));

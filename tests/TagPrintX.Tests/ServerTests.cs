@@ -77,7 +77,6 @@ namespace TagPrintX.Tests
         public void ReadResponse_AnswersALongReplyWhole()
         {
             string reply = new string('R', 50);
-            Send("setFileName;x");
             File.WriteAllText(printerFile + ".reply", reply);
 
             Assert.Equal(reply, Send("ReadResponse;"));
