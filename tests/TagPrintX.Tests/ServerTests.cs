@@ -49,6 +49,7 @@ namespace TagPrintX.Tests
                 {
                     using (var client = new TcpClient("127.0.0.1", 50000))
                     {
+                        client.ReceiveTimeout = 10000;
                         byte[] bytes = Encoding.UTF8.GetBytes(command);
                         client.GetStream().Write(bytes, 0, bytes.Length);
                         return new StreamReader(client.GetStream(), Encoding.UTF8).ReadToEnd();
@@ -88,6 +89,25 @@ namespace TagPrintX.Tests
             Assert.Equal("0", Send("RAW"));
             Assert.Equal("0", Send("unknown;x"));
             Assert.Equal("RAWunknown;x", File.ReadAllText(printerFile));
+        }
+
+        [Fact]
+        public void CommandLongerThanOneRead_ReachesThePrinterWhole()
+        {
+            string data = new string('x', 3000);
+
+            Assert.Equal("0", Send(data));
+            Assert.Equal(data, File.ReadAllText(printerFile));
+        }
+
+        [Fact]
+        public void ClientResetBeforeItsCommand_LeavesTheServerServing()
+        {
+            Send("RAW");
+            var reset = new TcpClient("127.0.0.1", 50000) { LingerState = new LingerOption(true, 0) };
+            reset.Client.Close(0);
+
+            Assert.Equal("0", Send("RAW"));
         }
 
         [Fact]

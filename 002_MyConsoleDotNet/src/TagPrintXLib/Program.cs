@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Text;
 using System.Text.RegularExpressions;
 using MyConsoleDotNet;
@@ -55,47 +56,58 @@ namespace TagPrintXLib
                 int returnCode = 0;
 
 
-                using (var stream = client.GetStream())
+                try
                 {
-                    // A single Read takes whatever has arrived, up to 2048 bytes. A longer
-                    // command, or one split across TCP segments, is cut off, and a multi-byte
-                    // UTF-8 character may be split at the boundary.
-                    int read = stream.Read(buffer, 0, buffer.Length);
-                    string receivedMessage = Encoding.UTF8.GetString(buffer, 0, read);
-                    // The capacity sizes the native output buffer: it holds a reply of up to 2047
-                    // characters and the NUL.
-                    StringBuilder responseBuilder = new StringBuilder(2048);
-                    try
+                    using (var stream = client.GetStream())
                     {
-                        // Selecting the port again on each request means every command goes to
-                        // USB, whatever port an earlier command may have set.
-                        returnCode = SetPrintPort("USB");
-                        returnCode = Execute(receivedMessage, responseBuilder);
-                        // Commands that fill the builder (TagPrint, ReadResponse) reply with that
-                        // text; the others reply with the numeric code, which at this point is
-                        // always 0.
-                        if(responseBuilder.Length>0)
-                        { 
-                        responseMessage = string.Format("{0}", responseBuilder);
-                        }
-                        else
+                        // Reads until nothing more is waiting, 2048 bytes at a time, and decodes the
+                        // whole. A part of the command that is still on its way is not waited for.
+                        var received = new MemoryStream();
+                        do
                         {
-                            responseMessage = string.Format("{0}", returnCode);
+                            int read = stream.Read(buffer, 0, buffer.Length);
+                            received.Write(buffer, 0, read);
+                        } while (stream.DataAvailable);
+                        string receivedMessage = Encoding.UTF8.GetString(received.ToArray());
+                        // The capacity sizes the native output buffer: it holds a reply of up to 2047
+                        // characters and the NUL.
+                        StringBuilder responseBuilder = new StringBuilder(2048);
+                        try
+                        {
+                            // Selecting the port again on each request means every command goes to
+                            // USB, whatever port an earlier command may have set.
+                            returnCode = SetPrintPort("USB");
+                            returnCode = Execute(receivedMessage, responseBuilder);
+                            // Commands that fill the builder (TagPrint, ReadResponse) reply with that
+                            // text; the others reply with the numeric code, which at this point is
+                            // always 0.
+                            if(responseBuilder.Length>0)
+                            { 
+                            responseMessage = string.Format("{0}", responseBuilder);
+                            }
+                            else
+                            {
+                                responseMessage = string.Format("{0}", returnCode);
+                            }
+                        }
+                        catch (Exception e)
+                        {
+                            // Errors, including a nonzero native code already turned into its
+                            // description, go back to the client as plain text.
+                            responseMessage = e.Message ?? "";
+                        }
+                        finally
+                        {
+                            byte[] messageBytes = Encoding.UTF8.GetBytes(responseMessage);
+                            // The reply is written from finally, so the client gets a reply even after
+                            // a failure.
+                            stream.Write(messageBytes, 0, messageBytes.Length);
                         }
                     }
-                    catch (Exception e)
-                    {
-                        // Errors, including a nonzero native code already turned into its
-                        // description, go back to the client as plain text.
-                        responseMessage = e.Message ?? "";
-                    }
-                    finally
-                    {
-                        byte[] messageBytes = Encoding.UTF8.GetBytes(responseMessage);
-                        // The reply is written from finally, so the client gets a reply even after
-                        // a failure.
-                        stream.Write(messageBytes, 0, messageBytes.Length);
-                    }
+                }
+                catch (IOException)
+                {
+                    // The client reset or closed its connection; the server goes on to the next one.
                 }
                 client.Close();
             }
