@@ -50,28 +50,28 @@ namespace AxTagPrintXLib {
         /// </summary>
         public event _DTagPrintXEvents_PrintCompleteEventHandler PrintComplete {
             add {
-                _DTagPrintXEvents_PrintCompleteEventHandler _DTagPrintXEvents_PrintCompleteEvent_local1 = PrintCompleteEvent;
-                _DTagPrintXEvents_PrintCompleteEventHandler _DTagPrintXEvents_PrintCompleteEvent_local2;
+                _DTagPrintXEvents_PrintCompleteEventHandler current = PrintCompleteEvent;
+                _DTagPrintXEvents_PrintCompleteEventHandler expected;
                 do {
-                    _DTagPrintXEvents_PrintCompleteEvent_local2 = _DTagPrintXEvents_PrintCompleteEvent_local1;
+                    expected = current;
                     // Combine with a null current value returns the new handler alone, so the
                     // first subscription needs no special case.
-                    _DTagPrintXEvents_PrintCompleteEventHandler _DTagPrintXEvents_PrintCompleteEvent_local3 = ((_DTagPrintXEvents_PrintCompleteEventHandler)(System.Delegate.Combine(_DTagPrintXEvents_PrintCompleteEvent_local2, value)));
-                    _DTagPrintXEvents_PrintCompleteEvent_local1 = System.Threading.Interlocked.CompareExchange(ref PrintCompleteEvent, _DTagPrintXEvents_PrintCompleteEvent_local3, _DTagPrintXEvents_PrintCompleteEvent_local2);
+                    _DTagPrintXEvents_PrintCompleteEventHandler updated = ((_DTagPrintXEvents_PrintCompleteEventHandler)(System.Delegate.Combine(expected, value)));
+                    current = System.Threading.Interlocked.CompareExchange(ref PrintCompleteEvent, updated, expected);
                 }
-                    while ((_DTagPrintXEvents_PrintCompleteEvent_local1 != _DTagPrintXEvents_PrintCompleteEvent_local2));
+                    while ((current != expected));
             }
             remove {
-                _DTagPrintXEvents_PrintCompleteEventHandler _DTagPrintXEvents_PrintCompleteEvent_local1 = PrintCompleteEvent;
-                _DTagPrintXEvents_PrintCompleteEventHandler _DTagPrintXEvents_PrintCompleteEvent_local2;
+                _DTagPrintXEvents_PrintCompleteEventHandler current = PrintCompleteEvent;
+                _DTagPrintXEvents_PrintCompleteEventHandler expected;
                 do {
-                    _DTagPrintXEvents_PrintCompleteEvent_local2 = _DTagPrintXEvents_PrintCompleteEvent_local1;
+                    expected = current;
                     // Remove of a handler that is not present returns the list unchanged; the
                     // exchange then succeeds and the loop ends with no effect.
-                    _DTagPrintXEvents_PrintCompleteEventHandler _DTagPrintXEvents_PrintCompleteEvent_local3 = ((_DTagPrintXEvents_PrintCompleteEventHandler)(System.Delegate.Remove(_DTagPrintXEvents_PrintCompleteEvent_local2, value)));
-                    _DTagPrintXEvents_PrintCompleteEvent_local1 = System.Threading.Interlocked.CompareExchange(ref PrintCompleteEvent, _DTagPrintXEvents_PrintCompleteEvent_local3, _DTagPrintXEvents_PrintCompleteEvent_local2);
+                    _DTagPrintXEvents_PrintCompleteEventHandler updated = ((_DTagPrintXEvents_PrintCompleteEventHandler)(System.Delegate.Remove(expected, value)));
+                    current = System.Threading.Interlocked.CompareExchange(ref PrintCompleteEvent, updated, expected);
                 }
-                    while ((_DTagPrintXEvents_PrintCompleteEvent_local1 != _DTagPrintXEvents_PrintCompleteEvent_local2));
+                    while ((current != expected));
             }
         }
 
@@ -80,24 +80,24 @@ namespace AxTagPrintXLib {
         /// </summary>
         public event _DTagPrintXEvents_Test1EventHandler Test1 {
             add {
-                _DTagPrintXEvents_Test1EventHandler _DTagPrintXEvents_Test1Event_local1 = Test1Event;
-                _DTagPrintXEvents_Test1EventHandler _DTagPrintXEvents_Test1Event_local2;
+                _DTagPrintXEvents_Test1EventHandler current = Test1Event;
+                _DTagPrintXEvents_Test1EventHandler expected;
                 do {
-                    _DTagPrintXEvents_Test1Event_local2 = _DTagPrintXEvents_Test1Event_local1;
-                    _DTagPrintXEvents_Test1EventHandler _DTagPrintXEvents_Test1Event_local3 = ((_DTagPrintXEvents_Test1EventHandler)(System.Delegate.Combine(_DTagPrintXEvents_Test1Event_local2, value)));
-                    _DTagPrintXEvents_Test1Event_local1 = System.Threading.Interlocked.CompareExchange(ref Test1Event, _DTagPrintXEvents_Test1Event_local3, _DTagPrintXEvents_Test1Event_local2);
+                    expected = current;
+                    _DTagPrintXEvents_Test1EventHandler updated = ((_DTagPrintXEvents_Test1EventHandler)(System.Delegate.Combine(expected, value)));
+                    current = System.Threading.Interlocked.CompareExchange(ref Test1Event, updated, expected);
                 }
-                    while ((_DTagPrintXEvents_Test1Event_local1 != _DTagPrintXEvents_Test1Event_local2));
+                    while ((current != expected));
             }
             remove {
-                _DTagPrintXEvents_Test1EventHandler _DTagPrintXEvents_Test1Event_local1 = Test1Event;
-                _DTagPrintXEvents_Test1EventHandler _DTagPrintXEvents_Test1Event_local2;
+                _DTagPrintXEvents_Test1EventHandler current = Test1Event;
+                _DTagPrintXEvents_Test1EventHandler expected;
                 do {
-                    _DTagPrintXEvents_Test1Event_local2 = _DTagPrintXEvents_Test1Event_local1;
-                    _DTagPrintXEvents_Test1EventHandler _DTagPrintXEvents_Test1Event_local3 = ((_DTagPrintXEvents_Test1EventHandler)(System.Delegate.Remove(_DTagPrintXEvents_Test1Event_local2, value)));
-                    _DTagPrintXEvents_Test1Event_local1 = System.Threading.Interlocked.CompareExchange(ref Test1Event, _DTagPrintXEvents_Test1Event_local3, _DTagPrintXEvents_Test1Event_local2);
+                    expected = current;
+                    _DTagPrintXEvents_Test1EventHandler updated = ((_DTagPrintXEvents_Test1EventHandler)(System.Delegate.Remove(expected, value)));
+                    current = System.Threading.Interlocked.CompareExchange(ref Test1Event, updated, expected);
                 }
-                    while ((_DTagPrintXEvents_Test1Event_local1 != _DTagPrintXEvents_Test1Event_local2));
+                    while ((current != expected));
             }
         }
 
@@ -106,24 +106,24 @@ namespace AxTagPrintXLib {
         /// </summary>
         public event _DTagPrintXEvents_Test2EventHandler Test2 {
             add {
-                _DTagPrintXEvents_Test2EventHandler _DTagPrintXEvents_Test2Event_local1 = Test2Event;
-                _DTagPrintXEvents_Test2EventHandler _DTagPrintXEvents_Test2Event_local2;
+                _DTagPrintXEvents_Test2EventHandler current = Test2Event;
+                _DTagPrintXEvents_Test2EventHandler expected;
                 do {
-                    _DTagPrintXEvents_Test2Event_local2 = _DTagPrintXEvents_Test2Event_local1;
-                    _DTagPrintXEvents_Test2EventHandler _DTagPrintXEvents_Test2Event_local3 = ((_DTagPrintXEvents_Test2EventHandler)(System.Delegate.Combine(_DTagPrintXEvents_Test2Event_local2, value)));
-                    _DTagPrintXEvents_Test2Event_local1 = System.Threading.Interlocked.CompareExchange(ref Test2Event, _DTagPrintXEvents_Test2Event_local3, _DTagPrintXEvents_Test2Event_local2);
+                    expected = current;
+                    _DTagPrintXEvents_Test2EventHandler updated = ((_DTagPrintXEvents_Test2EventHandler)(System.Delegate.Combine(expected, value)));
+                    current = System.Threading.Interlocked.CompareExchange(ref Test2Event, updated, expected);
                 }
-                    while ((_DTagPrintXEvents_Test2Event_local1 != _DTagPrintXEvents_Test2Event_local2));
+                    while ((current != expected));
             }
             remove {
-                _DTagPrintXEvents_Test2EventHandler _DTagPrintXEvents_Test2Event_local1 = Test2Event;
-                _DTagPrintXEvents_Test2EventHandler _DTagPrintXEvents_Test2Event_local2;
+                _DTagPrintXEvents_Test2EventHandler current = Test2Event;
+                _DTagPrintXEvents_Test2EventHandler expected;
                 do {
-                    _DTagPrintXEvents_Test2Event_local2 = _DTagPrintXEvents_Test2Event_local1;
-                    _DTagPrintXEvents_Test2EventHandler _DTagPrintXEvents_Test2Event_local3 = ((_DTagPrintXEvents_Test2EventHandler)(System.Delegate.Remove(_DTagPrintXEvents_Test2Event_local2, value)));
-                    _DTagPrintXEvents_Test2Event_local1 = System.Threading.Interlocked.CompareExchange(ref Test2Event, _DTagPrintXEvents_Test2Event_local3, _DTagPrintXEvents_Test2Event_local2);
+                    expected = current;
+                    _DTagPrintXEvents_Test2EventHandler updated = ((_DTagPrintXEvents_Test2EventHandler)(System.Delegate.Remove(expected, value)));
+                    current = System.Threading.Interlocked.CompareExchange(ref Test2Event, updated, expected);
                 }
-                    while ((_DTagPrintXEvents_Test2Event_local1 != _DTagPrintXEvents_Test2Event_local2));
+                    while ((current != expected));
             }
         }
 
@@ -133,24 +133,24 @@ namespace AxTagPrintXLib {
         /// </summary>
         public event _DTagPrintXEvents_ResponseEventHandler Response {
             add {
-                _DTagPrintXEvents_ResponseEventHandler _DTagPrintXEvents_ResponseEvent_local1 = ResponseEvent;
-                _DTagPrintXEvents_ResponseEventHandler _DTagPrintXEvents_ResponseEvent_local2;
+                _DTagPrintXEvents_ResponseEventHandler current = ResponseEvent;
+                _DTagPrintXEvents_ResponseEventHandler expected;
                 do {
-                    _DTagPrintXEvents_ResponseEvent_local2 = _DTagPrintXEvents_ResponseEvent_local1;
-                    _DTagPrintXEvents_ResponseEventHandler _DTagPrintXEvents_ResponseEvent_local3 = ((_DTagPrintXEvents_ResponseEventHandler)(System.Delegate.Combine(_DTagPrintXEvents_ResponseEvent_local2, value)));
-                    _DTagPrintXEvents_ResponseEvent_local1 = System.Threading.Interlocked.CompareExchange(ref ResponseEvent, _DTagPrintXEvents_ResponseEvent_local3, _DTagPrintXEvents_ResponseEvent_local2);
+                    expected = current;
+                    _DTagPrintXEvents_ResponseEventHandler updated = ((_DTagPrintXEvents_ResponseEventHandler)(System.Delegate.Combine(expected, value)));
+                    current = System.Threading.Interlocked.CompareExchange(ref ResponseEvent, updated, expected);
                 }
-                    while ((_DTagPrintXEvents_ResponseEvent_local1 != _DTagPrintXEvents_ResponseEvent_local2));
+                    while ((current != expected));
             }
             remove {
-                _DTagPrintXEvents_ResponseEventHandler _DTagPrintXEvents_ResponseEvent_local1 = ResponseEvent;
-                _DTagPrintXEvents_ResponseEventHandler _DTagPrintXEvents_ResponseEvent_local2;
+                _DTagPrintXEvents_ResponseEventHandler current = ResponseEvent;
+                _DTagPrintXEvents_ResponseEventHandler expected;
                 do {
-                    _DTagPrintXEvents_ResponseEvent_local2 = _DTagPrintXEvents_ResponseEvent_local1;
-                    _DTagPrintXEvents_ResponseEventHandler _DTagPrintXEvents_ResponseEvent_local3 = ((_DTagPrintXEvents_ResponseEventHandler)(System.Delegate.Remove(_DTagPrintXEvents_ResponseEvent_local2, value)));
-                    _DTagPrintXEvents_ResponseEvent_local1 = System.Threading.Interlocked.CompareExchange(ref ResponseEvent, _DTagPrintXEvents_ResponseEvent_local3, _DTagPrintXEvents_ResponseEvent_local2);
+                    expected = current;
+                    _DTagPrintXEvents_ResponseEventHandler updated = ((_DTagPrintXEvents_ResponseEventHandler)(System.Delegate.Remove(expected, value)));
+                    current = System.Threading.Interlocked.CompareExchange(ref ResponseEvent, updated, expected);
                 }
-                    while ((_DTagPrintXEvents_ResponseEvent_local1 != _DTagPrintXEvents_ResponseEvent_local2));
+                    while ((current != expected));
             }
         }
 
