@@ -197,9 +197,7 @@ namespace AxTagPrintXLib {
             if ((ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("getPrintID", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string _retVal = default(string);
-            _retVal = ocx.getPrintID();
-            return _retVal;
+            return ocx.getPrintID();
         }
 
         public virtual void setFileName(string strFileName) {
@@ -288,9 +286,7 @@ namespace AxTagPrintXLib {
             if ((ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("TagPrintW", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string _retVal = default(string);
-            _retVal = ocx.TagPrintW(dwWaitTime);
-            return _retVal;
+            return ocx.TagPrintW(dwWaitTime);
         }
 
         /// <summary>
@@ -301,18 +297,14 @@ namespace AxTagPrintXLib {
             if ((ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("SendStrW", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string _retVal = default(string);
-            _retVal = ocx.SendStrW(dwWaitTime);
-            return _retVal;
+            return ocx.SendStrW(dwWaitTime);
         }
 
         public virtual string ReadResponse() {
             if ((ocx == null)) {
                 throw new AxHost.InvalidActiveXStateException("ReadResponse", AxHost.ActiveXInvokeKind.MethodInvoke);
             }
-            string _retVal = default(string);
-            _retVal = ocx.ReadResponse();
-            return _retVal;
+            return ocx.ReadResponse();
         }
 
         public virtual void SendForm(string sFormData) {
