@@ -131,15 +131,15 @@ namespace TagPrintXLib
         /// </summary>
         static int Execute(string receivedMessage, StringBuilder responseBuilder)
         {
-            Signature fuctionType = GetFunctionType(receivedMessage);
+            Signature signature = GetFunctionType(receivedMessage);
             int returnCode;
-            switch (fuctionType.Name)
+            switch (signature.Name)
             {
                 case "setFileName":
-                    returnCode = WrapperTagPrintX.setFileName(fuctionType.Parameter);
+                    returnCode = WrapperTagPrintX.setFileName(signature.Parameter);
                     break;
                 case "setTagDts":
-                    returnCode = WrapperTagPrintX.setTagDts(fuctionType.Parameter);
+                    returnCode = WrapperTagPrintX.setTagDts(signature.Parameter);
                     break;
                 case "TagPrint":
                     returnCode = WrapperTagPrintX.TagPrint(responseBuilder);
@@ -160,7 +160,7 @@ namespace TagPrintXLib
 
         private static Signature GetFunctionType(string receivedMessage)
         {
-            Signature fType = new Signature();
+            Signature signature = new Signature();
             // The first group is lazy, so the split happens at the first ';'. For "setTagDts;a;b",
             // Name is "setTagDts" and Parameter is "a;b".
             Regex functionSyntaxPattern = new Regex(@"(.*?);(.*)");
@@ -171,14 +171,14 @@ namespace TagPrintXLib
                 // with a null Name, which ends up in Execute's default branch.
                 if (string.IsNullOrWhiteSpace(receivedMessage)) { throw new ArgumentNullException(); }
                 if (!functionSyntaxMatcher.Success) { throw new ArgumentException(); }
-                fType.Name = functionSyntaxMatcher.Groups[1].Value;
-                fType.Parameter = functionSyntaxMatcher.Groups[2].Value;
+                signature.Name = functionSyntaxMatcher.Groups[1].Value;
+                signature.Parameter = functionSyntaxMatcher.Groups[2].Value;
             }
             catch
             {
             }
 
-            return fType;
+            return signature;
         }
     }
     class Signature
